@@ -50,7 +50,7 @@ public static partial class Game
                 case "wait": EngineHost.Run(F(1)); break;
                 case "press": EngineHost.SetControl(a[1], 1f); break;
                 case "release": EngineHost.SetControl(a[1], 0f); break;
-                case "tap": EngineHost.SetControl(a[1], 1f); EngineHost.Run(1f / 60f); EngineHost.SetControl(a[1], 0f); break;
+                case "tap": EngineHost.SetControl(a[1], 1f); EngineHost.Run(1f / 60f); EngineHost.SetControl(a[1], 0f); EngineHost.Run(1f / 60f); break;
                 case "set": EngineHost.SetControl(a[1], F(2), a.Length > 3 ? F(3) : 0f); break;
                 case "click": Click(a[1]); break;
                 case "slide": EngineHost.Find(a[1]).GetComponent<Slider>().value = F(2); break;
