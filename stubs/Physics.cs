@@ -113,7 +113,8 @@ namespace UnityEngine
         internal static IEnumerable<Collider> All(int layerMask) =>
             Engine.Live<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0).ToList();
 
-        // Where a segment from o along d first enters the box, as a fraction of d; a box holding o is missed.
+        // Where a segment from o along d first enters the box, as a fraction of d; a box holding o is missed, and so is
+        // one whose face the segment runs along.
         static bool Enter(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t)
         {
             float near = 0f, far = 1f;
@@ -121,7 +122,7 @@ namespace UnityEngine
             if (o.x > min.x && o.x < max.x && o.y > min.y && o.y < max.y && o.z > min.z && o.z < max.z) return false;
             for (int i = 0; i < 3; i++)
             {
-                if (Math.Abs(d[i]) < 1e-8f) { if (o[i] < min[i] || o[i] > max[i]) return false; continue; }
+                if (Math.Abs(d[i]) < 1e-8f) { if (o[i] <= min[i] || o[i] >= max[i]) return false; continue; }
                 float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
                 near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));

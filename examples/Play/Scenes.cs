@@ -254,10 +254,11 @@ public static partial class Game
         noise.sonarController = sonar;
         noise.myCharController = player.GetComponent<CharacterController>();
 
-        var cam = Obj("MainCamera", player.transform, new Vector3(0, 1.6f, 0));
+        var holder = Obj("CameraHolder", player.transform, new Vector3(0, 1.6f, 0));
+        movement.playerCamera = holder.transform;
+        var cam = Obj("MainCamera", holder.transform);
         Add<Camera>(cam);
         Add<PlayerCamera>(cam).playerBody = player.transform;
-        movement.playerCamera = cam.transform;
         var interaction = Add<PlayerInteraction>(player);
         interaction.interactLayer = 1 << Interactable;
         interaction.playerCamera = cam.transform;
