@@ -57,8 +57,7 @@ namespace UnityEngine.InputSystem
     public class InputActionMap
     {
         readonly List<InputAction> _actions = new List<InputAction>();
-        public string name { get; }
-        public InputActionMap(string name) { this.name = name; }
+        public InputActionMap(string name) { }
 
         public InputAction AddAction(string name, InputActionType type = InputActionType.Value, string binding = null)
         {
@@ -80,7 +79,7 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public InputActionType type { get; }
         public bool enabled { get; private set; }
-        public event Action<CallbackContext> started, performed, canceled;
+        public event Action<CallbackContext> performed;
 
         public InputAction(string name = null, InputActionType type = InputActionType.Value, string binding = null)
         {
@@ -150,15 +149,9 @@ namespace UnityEngine.InputSystem
             if (type == InputActionType.Button)
             {
                 bool pressed = v.magnitude >= 0.5f, was = prev.magnitude >= 0.5f;
-                if (pressed && !was) { started?.Invoke(ctx); performed?.Invoke(ctx); }
-                else if (!pressed && was) canceled?.Invoke(ctx);
+                if (pressed && !was) performed?.Invoke(ctx);
             }
-            else if (v != prev)
-            {
-                if (v == Vector2.zero) { canceled?.Invoke(ctx); return; }
-                if (prev == Vector2.zero) started?.Invoke(ctx);
-                performed?.Invoke(ctx);
-            }
+            else if (v != prev && v != Vector2.zero) performed?.Invoke(ctx);
         }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine.Localization
         public string TableReference { get; set; }
         public string TableEntryReference { get; set; }
 
-        public LocalizedString() { }
         public LocalizedString(string tableReference, string entryReference) { TableReference = tableReference; TableEntryReference = entryReference; }
 
         public event ChangeHandler StringChanged

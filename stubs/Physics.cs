@@ -1,4 +1,5 @@
-// Stand-in for Unity's physics and navigation, plain: colliders are axis-aligned boxes placed by their transform;
+// Stand-in for Unity's physics and navigation, plain: colliders (BoxCollider, CharacterController) are axis-aligned
+// boxes placed by their transform;
 // raycasts and overlap tests; trigger and collision messages after each frame's updates; Rigidbody gravity,
 // impulses and a stop on the first solid met; CharacterController moves standing on the ground; and a
 // NavMeshAgent that walks straight to its destination.
@@ -35,14 +36,6 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
         internal override Vector3 LocalCenter => center;
         internal override Vector3 LocalExtents => size / 2f;
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalExtents => Vector3.one * radius;
     }
 
     public class CharacterController : Collider

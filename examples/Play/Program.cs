@@ -105,7 +105,7 @@ public static partial class Game
     {
         null => "null",
         string s => $"\"{s}\"",
-        UnityEngine.Object o => o.name,
+        UnityEngine.Object o when o.name.Length > 0 => o.name,
         IEnumerable list => "[" + string.Join(", ", list.Cast<object>().Select(Format)) + "]",
         _ => value.ToString()
     };
