@@ -313,14 +313,14 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void LayerMasksLeaveOtherLayersOut()
+    public void J15_SonarLeavesObjectsOnOtherLayersDark()
     {
         Boot("DungeonScene");
-        var down = new Ray(new Vector3(4, 5, 6), Vector3.up * -1f);
-        Assert.True(Physics.Raycast(down, out var hit, 10f, 1 << 11));
-        Assert.Equal("Crate", hit.collider.name);
-        Assert.True(Physics.Raycast(down, out hit, 10f, 1 << 8));
-        Assert.Equal("Floor(Clone)", hit.collider.name);
-        Assert.Empty(Physics.OverlapSphere(new Vector3(4, 0.5f, 6), 0.1f, 1 << 10));
+        Obj("Crate").layer = 0;
+        Do("tap <Keyboard>/q", "wait 0.6");
+        var emission = Shader.PropertyToID("_EmissionColor");
+        Assert.True(Get<Renderer>("Enemy").material.colors[emission].r > 5f);
+        Do("wait 1");
+        Assert.Equal(Color.black.ToString(), Get<Renderer>("Crate").material.colors[emission].ToString());
     }
 }
