@@ -94,7 +94,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
     }
 
@@ -139,7 +138,7 @@ namespace UnityEngine
                 if (Enter(origin, d, b.min, b.max, out float t) && t < best)
                 {
                     best = t;
-                    hit = new RaycastHit { point = origin + d * t, distance = t * d.magnitude, collider = c };
+                    hit = new RaycastHit { point = origin + d * t, collider = c };
                 }
             }
             return hit.collider != null;
