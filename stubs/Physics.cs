@@ -177,7 +177,11 @@ namespace UnityEngine
                     var box = col.Box;
                     Vector3 half = (box.max - box.min) / 2f, center = (box.max + box.min) / 2f;
                     foreach (var o in All(-1))
-                        if (!o.isTrigger && o.gameObject != rb.gameObject && Enter(center, d, o.Box.min - half, o.Box.max + half, out float t) && t < hit) hit = t;
+                    {
+                        if (o.isTrigger || o.gameObject == rb.gameObject) continue;
+                        var ob = o.Box;
+                        if (Enter(center, d, ob.min - half, ob.max + half, out float t) && t < hit) hit = t;
+                    }
                 }
                 rb.impact = v;
                 rb.transform.position += d * hit;
