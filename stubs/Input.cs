@@ -1,6 +1,7 @@
 // Stand-in for Unity's Input System: a keyboard, a mouse and a gamepad connected at start, controls found by path
 // ("<Keyboard>/e", "<Mouse>/delta", "<Gamepad>/leftStick") whose values the host sets, and input actions with
-// bindings and 2D composites, read at the start of each frame. A mouse delta lasts one frame.
+// bindings and 2D composites, read at the start of each frame. A mouse delta lasts one frame. The UI input module
+// moves and submits the EventSystem's selection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +35,8 @@ namespace UnityEngine.InputSystem
         internal static void Update()
         {
             foreach (var c in _controls.Values) c.Update();
+            // The UI module goes first, on the selection as the frame found it.
+            foreach (var m in Engine.Live<UI.InputSystemUIInputModule>().Where(m => m.enabled).ToList()) m.Process();
             foreach (var a in actions.ToList()) a.Update();
         }
 
@@ -158,5 +161,42 @@ namespace UnityEngine.InputSystem
 
 namespace UnityEngine.InputSystem.UI
 {
-    public class InputSystemUIInputModule : Behaviour { }
+    using UnityEngine.EventSystems;
+    using UnityEngine.UI;
+
+    // Unity's default UI actions, for the keys and buttons the game uses: a new push of the arrows or the left stick
+    // moves the selection through the active, interactable Selectables in hierarchy order (up and down) or a
+    // selected slider by a tenth of its range (left and right); Enter or the South button submits the selection.
+    public class InputSystemUIInputModule : Behaviour
+    {
+        // +1 or -1 as the control's axis newly passes half way to that side, else 0.
+        static int Pushed(string path, bool vertical = false)
+        {
+            var c = InputState.Get(path);
+            float now = vertical ? c.value.y : c.value.x, before = vertical ? c.previous.y : c.previous.x;
+            return now >= 0.5f && before < 0.5f ? 1 : now <= -0.5f && before > -0.5f ? -1 : 0;
+        }
+
+        internal void Process()
+        {
+            var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+            var target = selected != null ? selected.GetComponent<Selectable>() : null;
+            if (target == null) return;
+            int down = Pushed("<Keyboard>/downArrow") - Pushed("<Keyboard>/upArrow") - Pushed("<Gamepad>/leftStick", true);
+            int right = Pushed("<Keyboard>/rightArrow") - Pushed("<Keyboard>/leftArrow") + Pushed("<Gamepad>/leftStick");
+            if (target is Slider slider && right != 0 && slider.IsInteractable()) slider.value += right * (slider.maxValue - slider.minValue) / 10f;
+            if (down != 0)
+            {
+                var order = Engine.objects.Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Selectable>())
+                    .Where(s => s.enabled && s.IsInteractable()).ToList();
+                int i = order.IndexOf(target) + down;
+                if (order.Contains(target) && i >= 0 && i < order.Count) EventSystem.current.SetSelectedGameObject(order[i].gameObject);
+            }
+            if (Pushed("<Keyboard>/enter") + Pushed("<Gamepad>/buttonSouth") > 0 && target.IsInteractable())
+            {
+                if (target is Button button) button.onClick.Invoke();
+                if (target is Toggle toggle) toggle.isOn = !toggle.isOn;
+            }
+        }
+    }
 }

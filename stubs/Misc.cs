@@ -1,8 +1,11 @@
 // Stand-in for UnityEngine's small services and attributes: Time, Debug (to standard output), Gizmos (draw
-// nothing), Application, Screen, Cursor, PlayerPrefs (in memory), Resources (assets the host registers), and the
-// inspector and start-up attributes.
+// nothing), Application, Screen, Cursor, PlayerPrefs (in memory, or in a file the host names), Resources (assets
+// the host registers), and the inspector and start-up attributes.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -54,11 +57,30 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        static string _file;
         public static float GetFloat(string key, float defaultValue = 0f) => _values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => _values[key] = value;
+        public static void SetFloat(string key, float value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) => _values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static void SetInt(string key, int value) => _values[key] = value;
-        internal static void Reset() => _values.Clear();
+        public static void SetInt(string key, int value) => Set(key, value);
+
+        static void Set(string key, object value)
+        {
+            _values[key] = value;
+            if (_file != null)
+                File.WriteAllLines(_file, _values.Select(p => $"{p.Key}\t{(p.Value is int ? "int" : "float")}\t{Convert.ToString(p.Value, CultureInfo.InvariantCulture)}"));
+        }
+
+        // Empty, or what the file holds, when the host keeps them in one.
+        internal static void Reset(string file)
+        {
+            _values.Clear();
+            _file = file;
+            if (file == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            if (!File.Exists(file)) return;
+            foreach (var line in File.ReadAllLines(file).Select(l => l.Split('\t')))
+                _values[line[0]] = line[1] == "int" ? (object)int.Parse(line[2], CultureInfo.InvariantCulture) : float.Parse(line[2], CultureInfo.InvariantCulture);
+        }
     }
 
     public static class Resources

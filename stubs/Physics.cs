@@ -1,8 +1,8 @@
 // Stand-in for Unity's physics and navigation, plain: colliders (BoxCollider, CharacterController) are axis-aligned
 // boxes placed by their transform;
 // raycasts and overlap tests; trigger and collision messages after each frame's updates; Rigidbody gravity,
-// impulses and a stop on the first solid met; CharacterController moves standing on the ground; and a
-// NavMeshAgent that walks straight to its destination.
+// impulses and a stop on the first solid met; CharacterController moves stopped by walls and standing on the
+// ground; and a NavMeshAgent that walks straight to its destination.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,7 @@ namespace UnityEngine
         internal virtual Vector3 LocalExtents => Vector3.one * 0.5f;
 
         // World axis-aligned box around the rotated, scaled local box.
-        internal (Vector3 min, Vector3 max) Box
+        internal virtual (Vector3 min, Vector3 max) Box
         {
             get
             {
@@ -45,28 +45,51 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public float stepOffset { get; set; } = 0.3f;
         public bool isGrounded { get; private set; }
-        internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalExtents => new Vector3(radius, Math.Max(height / 2f, radius), radius);
 
-        // Moves; going down, it stands on top of the highest solid beneath that it passed (walls are not resolved).
+        // A capsule turns with its body and keeps its width.
+        internal override (Vector3 min, Vector3 max) Box
+        {
+            get
+            {
+                var c = transform.TransformPoint(center);
+                var e = new Vector3(radius, Math.Max(height / 2f, radius), radius);
+                return (c - e, c + e);
+            }
+        }
+
+        // Moves; sideways, an axis at a time, it stops at the face of a solid it would go into, unless that solid's
+        // top is within stepOffset of its feet; going down, it stands on top of the highest solid beneath that it passed.
         public void Move(Vector3 motion)
         {
             if (!enabled) return;
+            const float eps = 0.001f;
+            var solids = Physics.All(-1).Where(c => !c.isTrigger && c.gameObject != gameObject).Select(c => c.Box).ToList();
             float oldBottom = Box.min.y;
-            transform.position += motion;
+            foreach (int i in new[] { 0, 2 })
+            {
+                var b = Box;
+                int k = 2 - i;
+                float d = motion[i];
+                foreach (var o in solids)
+                {
+                    if (o.max.y <= oldBottom + stepOffset || o.min.y >= b.max.y || o.min[k] >= b.max[k] - eps || o.max[k] <= b.min[k] + eps) continue;
+                    if (motion[i] > 0 && b.max[i] <= o.min[i] + eps) d = Math.Min(d, o.min[i] - b.max[i]);
+                    if (motion[i] < 0 && b.min[i] >= o.max[i] - eps) d = Math.Max(d, o.max[i] - b.min[i]);
+                }
+                var p = transform.position;
+                p[i] += d;
+                transform.position = p;
+            }
+            transform.position += Vector3.up * motion.y;
             isGrounded = false;
             if (motion.y > 0) return;
-            var b = Box;
+            var box = Box;
             float top = float.NegativeInfinity;
-            foreach (var c in Physics.All(-1))
-            {
-                if (c.isTrigger || c.gameObject == gameObject) continue;
-                var o = c.Box;
-                if (o.min.x < b.max.x && o.max.x > b.min.x && o.min.z < b.max.z && o.max.z > b.min.z
-                    && o.max.y <= oldBottom + stepOffset && o.max.y >= b.min.y - 0.001f) top = Math.Max(top, o.max.y);
-            }
+            foreach (var o in solids)
+                if (o.min.x < box.max.x && o.max.x > box.min.x && o.min.z < box.max.z && o.max.z > box.min.z
+                    && o.max.y <= oldBottom + stepOffset && o.max.y >= box.min.y - 0.001f) top = Math.Max(top, o.max.y);
             if (float.IsNegativeInfinity(top)) return;
-            transform.position += Vector3.up * (top - b.min.y);
+            transform.position += Vector3.up * (top - box.min.y);
             isGrounded = true;
         }
     }

@@ -1,10 +1,12 @@
 // The host: does the player's part for the game's scripts. Registers the scenes in build order, starts at scene 0
 // (or at the scene named as its one argument, as the editor plays the open scene), runs 60 frames a second of game
-// time, and takes typed commands from standard input, one a line.
+// time, and takes typed commands from standard input, one a line. Player prefs are kept in the user's local
+// application-data folder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using TMPro;
@@ -19,15 +21,17 @@ public static partial class Game
 {
     public static void Main(string[] args)
     {
-        Boot(args.Length > 0 ? args[0] : null);
+        var prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Play", "PlayerPrefs.txt");
+        Boot(args.Length > 0 ? args[0] : null, prefs);
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit") Run(line);
         if (EngineHost.QuitRequested) Console.WriteLine("Application.Quit");
     }
 
-    public static void Boot(string scene = null)
+    // Player prefs start empty, in memory, unless a file keeps them from one start to the next.
+    public static void Boot(string scene = null, string prefsFile = null)
     {
-        EngineHost.Reset();
+        EngineHost.Reset(prefsFile);
         RegisterScenes();
         foreach (var code in new[] { "es", "en" }) LocalizationSettings.AvailableLocales.Locales.Add(new Locale { name = code });
         EngineHost.AddString("Intro", "intro",
@@ -77,6 +81,7 @@ public static partial class Game
     {
         Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
         Console.WriteLine($"Cursor: {(Cursor.visible ? "shown" : "hidden")}, {Cursor.lockState}");
+        Console.WriteLine("Screen: " + (Screen.fullScreen ? "fullscreen" : "windowed"));
         var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
         Console.WriteLine("Selected: " + (selected != null ? selected.name : "none"));
         foreach (var g in EngineHost.Live<Graphic>())

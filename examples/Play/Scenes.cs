@@ -129,7 +129,8 @@ public static partial class Game
         var fullscreen = Add<Toggle>(Obj("Fullscreen", options.transform));
         fullscreen.isOn = true;
         fullscreen.onValueChanged.AddListener(menu.SetFullScreen);
-        var languages = Add<languagesController>(Obj("Languages", options.transform));
+        // On the canvas, outside the hidden options, so that the saved language applies at start.
+        var languages = Add<languagesController>(Obj("Languages", canvas.transform));
         var spanish = Button("Spanish", options, () => languages.ChangeLocate(0), "Español");
         var english = Button("English", options, () => languages.ChangeLocate(1), "English");
         Set(languages, "SpanishImage", Add<Image>(spanish));
@@ -164,10 +165,11 @@ public static partial class Game
         intro.nextSceneName = "DungeonScene";
     }
 
-    static GameObject Piece(string name, Vector3 size, Vector3 center, int layer = 0) => EngineHost.Asset(() =>
+    // A module's placeholder: its solid boxes, as (size, center) pairs.
+    static GameObject Piece(string name, int layer, params (Vector3 size, Vector3 center)[] boxes) => EngineHost.Asset(() =>
     {
         var go = new GameObject(name) { layer = layer };
-        Box(go, size, false, center);
+        foreach (var (size, center) in boxes) Box(go, size, false, center);
         return go;
     });
 
@@ -183,15 +185,16 @@ public static partial class Game
         architect.modules = new List<ModularArchitect.ModularSet> { new ModularArchitect.ModularSet
         {
             setName = "Mazmorra",
-            floor = Piece("Floor", new Vector3(2, 0.1f, 2), new Vector3(0, -0.05f, 0), Ground),
-            ceiling = Piece("Ceiling", new Vector3(2, 0.1f, 2), Vector3.zero),
-            wallStraight = Piece("Wall", new Vector3(2, 3, 0.2f), new Vector3(0, 1.5f, 0)),
+            floor = Piece("Floor", Ground, (new Vector3(2, 0.1f, 2), new Vector3(0, -0.05f, 0))),
+            ceiling = Piece("Ceiling", 0, (new Vector3(2, 0.1f, 2), Vector3.zero)),
+            wallStraight = Piece("Wall", 0, (new Vector3(2, 3, 0.2f), new Vector3(0, 1.5f, 0))),
             wallPosCorrection = new Vector3(0, 0, 1),
-            cornerOut = Piece("CornerOut", new Vector3(0.4f, 3, 0.4f), new Vector3(0.9f, 1.5f, 0.9f)),
-            cornerIn = Piece("CornerIn", new Vector3(0.4f, 3, 0.4f), new Vector3(0.9f, 1.5f, 0.9f)),
-            stairPrefab = Piece("Stair", new Vector3(2, 0.5f, 2), new Vector3(0, 0.25f, 0), Ground),
-            stairCeiling = Piece("StairCeiling", new Vector3(2, 0.1f, 2), Vector3.zero),
-            stairWall = Piece("StairWall", new Vector3(0.2f, 3, 2), new Vector3(0, 1.5f, 0)),
+            // An outer corner closes both of its open sides, north and east before its turn.
+            cornerOut = Piece("CornerOut", 0, (new Vector3(2, 3, 0.2f), new Vector3(0, 1.5f, 1)), (new Vector3(0.2f, 3, 2), new Vector3(1, 1.5f, 0))),
+            cornerIn = Piece("CornerIn", 0, (new Vector3(0.4f, 3, 0.4f), new Vector3(0.9f, 1.5f, 0.9f))),
+            stairPrefab = Piece("Stair", Ground, (new Vector3(2, 0.5f, 2), new Vector3(0, 0.25f, 0))),
+            stairCeiling = Piece("StairCeiling", 0, (new Vector3(2, 0.1f, 2), Vector3.zero)),
+            stairWall = Piece("StairWall", 0, (new Vector3(0.2f, 3, 2), new Vector3(0, 1.5f, 0))),
             stairWallPosCorrection = new Vector3(-1, 0, 0)
         } };
         architect.BuildStructure();
@@ -210,10 +213,11 @@ public static partial class Game
         Add<MeshRenderer>(crate);
         Add<ScanTarget>(crate);
 
-        var key = Obj("Key", null, new Vector3(0, 1.6f, 3));
+        // The key stands clear of the way along the west wall; its reach comes out toward the start.
+        var key = Obj("Key", null, new Vector3(0, 1.6f, 5));
         key.layer = Interactable;
         Box(key, Vector3.one * 0.4f);
-        Box(key, Vector3.one * 3f, true);
+        Box(key, Vector3.one * 3f, true, new Vector3(0, 0, -2));
         Add<KeyObject>(key);
         var note = Obj("Note", null, new Vector3(4, 1.6f, 3));
         note.layer = Interactable;

@@ -34,7 +34,7 @@ public class GameplayTests : GameTest
         Assert.Equal(2, steps.Split("pasos").Length - 1);
         Assert.InRange(Get<CharacterController>("Player").height, 1.95f, 2f);
         steps = Output("press <Keyboard>/leftShift", "wait 0.9");
-        Assert.Equal(11.3f, PlayerAt.x, 1);
+        Assert.Equal(10.9f - 0.5f, PlayerAt.x, 3); // at the east wall's face, by its radius
         Assert.Equal(3, steps.Split("pasos").Length - 1);
         Assert.StartsWith("paso", Get<AudioSource>("Player").lastOneShot.name);
         Assert.Equal(0f, PlayerAt.y, 3);
@@ -56,6 +56,7 @@ public class GameplayTests : GameTest
     public void J12_LookTurnsBodyAndCameraTiltsWidensAndRecoils()
     {
         Boot("DungeonScene");
+        Obj("Enemy").SetActive(false);
         var cam = Obj("MainCamera").transform;
         Do("set <Mouse>/delta 100 0", "wait 0.5");
         Assert.Equal(25f, Obj("Player").transform.rotation.eulerAngles.y, 1);
@@ -89,6 +90,7 @@ public class GameplayTests : GameTest
     public void J13_RunningNoiseDrawsTheEnemyWalkingDoesNot()
     {
         Boot("DungeonScene");
+        Obj("Player").transform.rotation = Quaternion.Euler(0, 90, 0);
         Do("press <Keyboard>/w", "wait 0.5");
         Assert.Equal(new Vector3(10, 0, 0), EnemyAt);
         Do("press <Keyboard>/leftCtrl", "press <Keyboard>/leftShift", "wait 0.5");
@@ -155,6 +157,7 @@ public class GameplayTests : GameTest
     public void J16_OxygenFallsFasterRunningRefillsAndKillsAtZero()
     {
         Boot("DungeonScene");
+        Obj("Enemy").SetActive(false);
         var oxygen = Get<OxygenSystem>("Player");
         var light = Get<Light>("Aura");
         int deaths = 0;
@@ -244,7 +247,7 @@ public class GameplayTests : GameTest
     {
         Boot("DungeonScene");
         Assert.False(Obj("InteractPrompt").activeSelf);
-        Do("press <Keyboard>/w", "wait 0.6", "release <Keyboard>/w", "wait 0.1");
+        Do("press <Keyboard>/w", "wait 0.4", "release <Keyboard>/w", "wait 0.1");
         Assert.True(Obj("InteractPrompt").activeSelf);
         Do("tap <Keyboard>/e");
         Assert.Null(Obj("Key"));

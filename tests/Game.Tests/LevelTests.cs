@@ -66,10 +66,10 @@ public class LevelTests : GameTest
     {
         Boot("DungeonScene");
         var player = Obj("Player");
-        player.transform.position = new Vector3(10, 0, 6);
-        Do("wait 1");
+        player.transform.position = new Vector3(10, 0, 3);
+        Do("press <Keyboard>/w", "wait 0.5", "release <Keyboard>/w");
         Assert.Equal("loadingScreen", SceneManager.GetActiveScene().name);
-        Do("wait 1");
+        Do("wait 1.5");
         Assert.Equal("loadingScreen", SceneManager.GetActiveScene().name);
         Do("wait 0.5");
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
@@ -104,7 +104,7 @@ public class LevelTests : GameTest
     public void J10_FinalExitStopsTimeAndFreesTheCursor()
     {
         Boot("DungeonScene");
-        Obj("Player").transform.position = new Vector3(10, 0, 6);
+        Obj("Player").transform.position = new Vector3(10, 0, 4.5f);
         Do("wait 3", "press <Keyboard>/w", "wait 1");
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
         Assert.Equal(0f, Time.timeScale);

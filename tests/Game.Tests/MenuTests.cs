@@ -100,6 +100,10 @@ public class MenuTests : GameTest
         Assert.False(Obj("PlayHighlight").activeSelf);
         Do("tap <Keyboard>/enter");
         Assert.Equal((false, "Play"), (Cursor.visible, Selected));
+        Do("tap <Keyboard>/upArrow", "tap <Keyboard>/downArrow");
+        Assert.Equal(("Options", false, true), (Selected, Obj("PlayHighlight").activeSelf, Obj("OptionsHighlight").activeSelf));
+        Do("tap <Keyboard>/enter", "tap <Keyboard>/rightArrow", "set <Gamepad>/leftStick 0 -1", "wait 0.1");
+        Assert.Equal((true, 0.1f, "Effects"), (Obj("OptionsMenu").activeSelf, Get<Slider>("Master").value, Selected));
     }
 
     [Fact]
