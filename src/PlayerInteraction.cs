@@ -40,11 +40,13 @@ public class PlayerInteraction : MonoBehaviour
         {
             KeyObject key = hit.collider.GetComponent<KeyObject>();
             NoteObject note = hit.collider.GetComponent<NoteObject>();
+            paginasInteractuar page = hit.collider.GetComponent<paginasInteractuar>();
 
             bool hasKeyTrigger = key != null && key.IsPlayerInRange();
             bool hasNoteTrigger = note != null && note.IsPlayerInRange();
+            bool hasPageTrigger = page != null && page.IsPlayerInRange();
 
-            if (hasKeyTrigger || hasNoteTrigger)
+            if (hasKeyTrigger || hasNoteTrigger || hasPageTrigger)
             {
                 canInteractWithSomething = true;
             }
@@ -65,6 +67,7 @@ public class PlayerInteraction : MonoBehaviour
         {
             KeyObject key = hit.collider.GetComponent<KeyObject>();
             NoteObject note = hit.collider.GetComponent<NoteObject>();
+            paginasInteractuar page = hit.collider.GetComponent<paginasInteractuar>();
 
             if (key != null && key.IsPlayerInRange())
             {
@@ -76,6 +79,13 @@ public class PlayerInteraction : MonoBehaviour
             if (note != null && note.IsPlayerInRange())
             {
                 if (note.Interact())
+                    OnInteractionSucceeded?.Invoke();
+                return;
+            }
+
+            if (page != null && page.IsPlayerInRange())
+            {
+                if (page.Interact())
                     OnInteractionSucceeded?.Invoke();
                 return;
             }

@@ -224,8 +224,10 @@ public static partial class Game
         Box(note, Vector3.one * 0.4f);
         Box(note, Vector3.one * 3f, true);
         Set(Add<NoteObject>(note), "noteText", new narrativeTextSO { name = "Nota1", lineasLocalizadas = new LocalizedString("Notes", "note1") });
-        var page = Obj("Page", null, new Vector3(8, 1, 3));
-        Box(page, Vector3.one * 2f, true);
+        var page = Obj("Page", null, new Vector3(8, 1.6f, 3));
+        page.layer = Interactable;
+        Box(page, Vector3.one * 0.4f);
+        Box(page, Vector3.one * 3f, true);
         Add<paginasInteractuar>(page);
 
         var radio = Obj("Radio", null, new Vector3(6, 1, 6));

@@ -246,6 +246,7 @@ public class GameplayTests : GameTest
     public void J19_J20_PromptKeyNoteAndPage()
     {
         Boot("DungeonScene");
+        Obj("Enemy").SetActive(false);
         Assert.False(Obj("InteractPrompt").activeSelf);
         Do("press <Keyboard>/w", "wait 0.4", "release <Keyboard>/w", "wait 0.1");
         Assert.True(Obj("InteractPrompt").activeSelf);
@@ -259,14 +260,13 @@ public class GameplayTests : GameTest
         Assert.True(Obj("Folder").activeSelf);
         Assert.Equal("No hagas ruido. Te oye.", Get<TextMeshProUGUI>("FolderText").text);
 
-        var page = Get<paginasInteractuar>("Page");
-        Assert.False(page.Interact());
-        Obj("Player").transform.position = new Vector3(8, 0, 3);
-        Do("wait 0.1");
-        Assert.True(page.Interact());
-        Do("wait 0.1");
+        Get<Animator>("Hands").parameters.Clear();
+        Do("press <Keyboard>/d", "wait 1", "release <Keyboard>/d", "wait 0.1");
+        Assert.True(Obj("InteractPrompt").activeSelf);
+        Do("tap <Keyboard>/e");
         Assert.Null(Obj("Page"));
         Assert.Equal("2", Get<TextMeshProUGUI>("Keys").text);
+        Assert.Equal("trigger", Get<Animator>("Hands").parameters["Interact"]);
     }
 
     [Fact]
