@@ -181,10 +181,10 @@ namespace UnityEngine.InputSystem.UI
         {
             var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             var target = selected != null ? selected.GetComponent<Selectable>() : null;
-            if (target == null) return;
+            if (target == null || !target.IsInteractable()) return;
             int down = Pushed("<Keyboard>/downArrow") - Pushed("<Keyboard>/upArrow") - Pushed("<Gamepad>/leftStick", true);
             int right = Pushed("<Keyboard>/rightArrow") - Pushed("<Keyboard>/leftArrow") + Pushed("<Gamepad>/leftStick");
-            if (target is Slider slider && right != 0 && slider.IsInteractable()) slider.value += right * (slider.maxValue - slider.minValue) / 10f;
+            if (target is Slider slider && right != 0) slider.value += right * (slider.maxValue - slider.minValue) / 10f;
             if (down != 0)
             {
                 var order = Engine.objects.Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Selectable>())
@@ -192,7 +192,7 @@ namespace UnityEngine.InputSystem.UI
                 int i = order.IndexOf(target) + down;
                 if (order.Contains(target) && i >= 0 && i < order.Count) EventSystem.current.SetSelectedGameObject(order[i].gameObject);
             }
-            if (Pushed("<Keyboard>/enter") + Pushed("<Gamepad>/buttonSouth") > 0 && target.IsInteractable())
+            if (Pushed("<Keyboard>/enter") + Pushed("<Gamepad>/buttonSouth") > 0)
             {
                 if (target is Button button) button.onClick.Invoke();
                 if (target is Toggle toggle) toggle.isOn = !toggle.isOn;
