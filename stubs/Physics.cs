@@ -87,7 +87,7 @@ namespace UnityEngine
             float top = float.NegativeInfinity;
             foreach (var o in solids)
                 if (o.min.x < box.max.x && o.max.x > box.min.x && o.min.z < box.max.z && o.max.z > box.min.z
-                    && o.max.y <= oldBottom + stepOffset && o.max.y >= box.min.y - 0.001f) top = Math.Max(top, o.max.y);
+                    && o.max.y <= oldBottom + stepOffset && o.max.y >= box.min.y - eps) top = Math.Max(top, o.max.y);
             if (float.IsNegativeInfinity(top)) return;
             transform.position += Vector3.up * (top - box.min.y);
             isGrounded = true;
