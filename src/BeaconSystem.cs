@@ -69,6 +69,7 @@ public class BeaconSystem : MonoBehaviour{
 
         // Si golpea fuerte (caída libre o lanzada duro)
         if (force > 5f && hardHitClip != null) {
+            _audio.pitch = 1f; // Reset
             _audio.PlayOneShot(hardHitClip, volume);
         }
         // Si golpea suave (rodar o chocar levemente)
@@ -76,7 +77,6 @@ public class BeaconSystem : MonoBehaviour{
             // Variamos el pitch para que no suene robótico repetitivo
             _audio.pitch = Random.Range(0.9f, 1.1f);
             _audio.PlayOneShot(softHitClip, volume * 0.8f);
-            _audio.pitch = 1f; // Reset
         }
     }
 

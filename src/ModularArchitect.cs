@@ -59,7 +59,7 @@ public class ModularArchitect : MonoBehaviour
     [ContextMenu("Construir Estructura")]
     public void BuildStructure()
     {
-        if (!levelData || modules.Count == 0) return;
+        if (!levelData || modules.Count == 0 || levelData.cells == null || levelData.cells.Length < levelData.width * levelData.height) return;
 
         List<GameObject> toDestroy = new List<GameObject>();
         foreach (Transform child in transform) toDestroy.Add(child.gameObject);

@@ -113,6 +113,11 @@ public class PlayerMovement : MonoBehaviour
             // Acción de levantarse (caminando normal)
             HandleCrouch(false);
         }
+        else
+        {
+            CurrentNoiseLevel = 0f;
+            HandleCrouch(false);
+        }
 
         // Movimiento
         Vector3 move = transform.right * input.x + transform.forward * input.y;

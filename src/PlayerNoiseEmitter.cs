@@ -66,7 +66,7 @@ public class PlayerNoiseEmitter : MonoBehaviour
         Vector3 currentPosition = transform.position;
         Vector3 distance = currentPosition - _lastPosition;
         distance.y = 0; // Ignoramos ruido vertical
-        _currentSpeed = distance.magnitude / Time.deltaTime;
+        _currentSpeed = Time.deltaTime > 0f ? distance.magnitude / Time.deltaTime : 0f;
         _lastPosition = currentPosition;
     }
 

@@ -28,6 +28,11 @@ public class RadioManager : MonoBehaviour
             StartCoroutine(PlaySequentialClips());
     }
 
+    private void OnEnable()
+    {
+        AudioPauseManager.Instance?.RegisterGameplaySource(audioSource);
+    }
+
     private void OnDisable()
     {
         // Skips the call when no pause manager exists.

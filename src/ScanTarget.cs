@@ -28,6 +28,11 @@ public class ScanTarget : MonoBehaviour
         _mat.SetColor(_emissionColorID, Color.black);
     }
 
+    void OnDestroy()
+    {
+        Destroy(_mat);
+    }
+
     // --- EL CEREBRO ---
     // El Sonar llama a este método y le dice qué color usar
     public void HitBySonar(Color targetColor)

@@ -37,7 +37,7 @@ public class languagesController : MonoBehaviour
         }
 
         if(isActive)
-            return;
+            StopAllCoroutines();
         StartCoroutine(SetLocale(LocaleID));
     }
 

@@ -37,6 +37,7 @@ public class menuScript : MonoBehaviour
     public AudioClip negativeClip;
     public CanvasGroup buttonsCanvasGroup;
     public CanvasGroup globalCanvasGroup;
+    private bool isStarting;
 
     void Start()
     {
@@ -140,6 +141,8 @@ public class menuScript : MonoBehaviour
 
     public void playGame()
     {
+        if (isStarting) return;
+        isStarting = true;
         StartCoroutine(playGameSecuense());
     }
 

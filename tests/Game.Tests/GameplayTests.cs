@@ -103,6 +103,18 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
+    public void J13_AFrozenGameMakesNoFootsteps()
+    {
+        Boot("DungeonScene");
+        Obj("Player").transform.rotation = Quaternion.Euler(0, 90, 0);
+        Do("press <Keyboard>/w", "wait 0.3", "release <Keyboard>/w", "wait 0.1");
+        Time.timeScale = 0f;
+        Obj("Enemy").transform.position = PlayerAt + new Vector3(2, 0, 0);
+        Do("wait 1");
+        Assert.Equal(Vector3.zero, Get<NavMeshAgent>("Enemy").destination);
+    }
+
+    [Fact]
     public void J13_DisabledEnemiesHearNothingAndFarNoiseReachesNoOne()
     {
         Boot("DungeonScene");
