@@ -189,8 +189,8 @@ namespace UnityEngine.InputSystem.UI
             {
                 var order = Engine.objects.Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Selectable>())
                     .Where(s => s.enabled && s.IsInteractable()).ToList();
-                int i = order.IndexOf(target) + down;
-                if (order.Contains(target) && i >= 0 && i < order.Count) EventSystem.current.SetSelectedGameObject(order[i].gameObject);
+                int at = order.IndexOf(target), i = at + down;
+                if (at >= 0 && i >= 0 && i < order.Count) EventSystem.current.SetSelectedGameObject(order[i].gameObject);
             }
             if (Pushed("<Keyboard>/enter") + Pushed("<Gamepad>/buttonSouth") > 0)
             {
