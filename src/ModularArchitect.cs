@@ -173,35 +173,35 @@ public class ModularArchitect : MonoBehaviour
             SpawnManual(set.ceiling, pos + Vector3.up * roomHeight, set.ceilingRot, catCeil);
         }
         
-        bool botOut = false; bool botIn = false; bool botLeft = false; bool botRight = false;
+        bool cornerOnNorth = false; bool cornerOnWest = false; bool cornerOnSouth = false; bool cornerOnEast = false;
 
         if (openNorth && openEast) 
         {
             SpawnSmart(set.cornerOut, pos, 0, set.columnRot, Vector3.zero, catCorners);
-            botOut = true; botRight = true;
+            cornerOnNorth = true; cornerOnEast = true;
         }
         if (openEast && openSouth) 
         {
             SpawnSmart(set.cornerOut, pos, 90, set.columnRot, Vector3.zero, catCorners); 
-            botRight = true; botLeft = true;
+            cornerOnEast = true; cornerOnSouth = true;
         }
         if (openSouth && openWest) 
         {
             SpawnSmart(set.cornerOut, pos, 180, set.columnRot, Vector3.zero, catCorners);
-            botLeft = true; botIn = true;
+            cornerOnSouth = true; cornerOnWest = true;
         }
         if (openWest && openNorth) 
         {
             SpawnSmart(set.cornerOut, pos, 270, set.columnRot, Vector3.zero, catCorners);
-            botIn = true; botOut = true;
+            cornerOnWest = true; cornerOnNorth = true;
         }
 
-        if (openNorth && !botOut) SpawnSmart(set.wallStraight, pos, 0, set.wallRot, set.wallPosCorrection, catWalls);
-        if (openEast && !botRight) SpawnSmart(set.wallStraight, pos, 90, set.wallRot, set.wallPosCorrection, catWalls);
-        if (openSouth && !botLeft) SpawnSmart(set.wallStraight, pos, 180, set.wallRot, set.wallPosCorrection, catWalls);
-        if (openWest && !botIn) SpawnSmart(set.wallStraight, pos, 270, set.wallRot, set.wallPosCorrection, catWalls);
+        if (openNorth && !cornerOnNorth) SpawnSmart(set.wallStraight, pos, 0, set.wallRot, set.wallPosCorrection, catWalls);
+        if (openEast && !cornerOnEast) SpawnSmart(set.wallStraight, pos, 90, set.wallRot, set.wallPosCorrection, catWalls);
+        if (openSouth && !cornerOnSouth) SpawnSmart(set.wallStraight, pos, 180, set.wallRot, set.wallPosCorrection, catWalls);
+        if (openWest && !cornerOnWest) SpawnSmart(set.wallStraight, pos, 270, set.wallRot, set.wallPosCorrection, catWalls);
         
-        if (!botOut && !botRight && !botLeft && !botIn)
+        if (!cornerOnNorth && !cornerOnEast && !cornerOnSouth && !cornerOnWest)
         {
             if (!openNorth && !openEast && !HasSolid(x + 1, y + 1, cell.tier)) SpawnSmart(set.cornerIn, pos, 0, set.cornerInRot, Vector3.zero, catCorners);
             if (!openEast && !openSouth && !HasSolid(x + 1, y - 1, cell.tier)) SpawnSmart(set.cornerIn, pos, 90, set.cornerInRot, Vector3.zero, catCorners);
