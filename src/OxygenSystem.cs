@@ -28,13 +28,13 @@ public class OxygenSystem : MonoBehaviour
         if (isDead) return;
 
         // Calcular consumo
-        float currentDecay = 1f;
+        float decayMultiplier = 1f;
         if(InputProvider.Instance.MoveInput.magnitude > 0.1f && InputProvider.Instance.IsSprinting)
         {
-            currentDecay = runMultiplier;
+            decayMultiplier = runMultiplier;
         }
 
-        currentOxygen -= decayRate * currentDecay * Time.deltaTime;
+        currentOxygen -= decayRate * decayMultiplier * Time.deltaTime;
         currentOxygen = Mathf.Clamp(currentOxygen, 0f, maxOxygen);
 
         // Notificar a la UI

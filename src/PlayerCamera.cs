@@ -81,9 +81,9 @@ public class PlayerCamera : MonoBehaviour
         // 3. Rotación Horizontal (Body)
         playerBody.Rotate(Vector3.up * (mouseX + _currentRecoil.x));
 
-        float targetDirection = -moveInput.x * tiltAmount;
+        float desiredTilt = -moveInput.x * tiltAmount;
        
-        _targetTilt = Mathf.Lerp(_targetTilt, targetDirection, Time.deltaTime * tiltSpeed);
+        _targetTilt = Mathf.Lerp(_targetTilt, desiredTilt, Time.deltaTime * tiltSpeed);
 
         // --- DYNAMIC FOV ---
         float targetFOV = (isSprinting && moveInput.magnitude > 0.1f) ? runFOV : baseFOV;

@@ -129,11 +129,11 @@ public class SonarWaveController : MonoBehaviour
         }
         // si hay algun tiempo que sobra entre las rafagas de los pulsos se espera 
         // ese tiempo de sobra
-        float totalBurstDuration = maxCooldownTime - (pulsesPerScan * timeBetweenPulses);
+        float remainingCooldown = maxCooldownTime - (pulsesPerScan * timeBetweenPulses);
 
-        if (totalBurstDuration > 0)
+        if (remainingCooldown > 0)
         {
-            yield return new WaitForSeconds(totalBurstDuration);
+            yield return new WaitForSeconds(remainingCooldown);
         }
         //Retorna seguno el cooldown time para que el sonar pueda ser lanzado de nuevo
         inCooldown = false;
@@ -150,7 +150,7 @@ public class SonarWaveController : MonoBehaviour
             _pulseDataArray[i] = new Vector4(p.x, p.y, p.z, r);
         }
 
-        Shader.SetGlobalFloat("_PulseCount", (float)count);
+        Shader.SetGlobalFloat("_PulseCount", count);
         Shader.SetGlobalVectorArray("_PulseData", _pulseDataArray);
     }
 
