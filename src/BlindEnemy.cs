@@ -38,8 +38,7 @@ public class BlindEnemy : MonoBehaviour
         if (collision.gameObject.CompareTag("Player"))
         {   
             // The Player-tagged object must carry PlayerMovement.
-            Animator PlayerAnimator = collision.gameObject.GetComponent<PlayerMovement>().PlayerAnimator;
-            KillPlayer(PlayerAnimator);
+            KillPlayer(collision.gameObject.GetComponent<PlayerMovement>().PlayerAnimator);
         }
     }
 
@@ -50,8 +49,7 @@ public class BlindEnemy : MonoBehaviour
 {
     if (other.CompareTag("Player"))
     {   
-        Animator PlayerAnimator = other.GetComponent<PlayerMovement>().PlayerAnimator;
-        KillPlayer(PlayerAnimator);
+        KillPlayer(other.GetComponent<PlayerMovement>().PlayerAnimator);
     }
 }
 

@@ -18,9 +18,7 @@ public class languagesController : MonoBehaviour
     // Start is called once before the first execution of Update after the MonoBehaviour is created
     void Start()
     {
-        int LocaleID=PlayerPrefs.GetInt("LocalKeyword",0);
-
-        ChangeLocate(LocaleID);
+        ChangeLocate(PlayerPrefs.GetInt("LocalKeyword",0));
     }
 
     public void ChangeLocate(int LocaleID)

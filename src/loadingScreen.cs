@@ -6,8 +6,7 @@ public class loadingScreen : MonoBehaviour
 {
     void Start()
     {
-        string target = NextLevel.nextSceneName;
-        StartCoroutine(LoadSceneWithMinTime(target, 2.0f)); // 2 segundos mínimos
+        StartCoroutine(LoadSceneWithMinTime(NextLevel.nextSceneName, 2.0f)); // 2 segundos mínimos
     }
 
     IEnumerator LoadSceneWithMinTime(string lvl, float minDisplayTime)
